@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # End-to-end test of the extraction: builds, runs the README's start command twice on a small tree
-# over the same target, and checks what is printed, the target's tree and one copied file.
+# over the same target, and checks what is printed, the target's tree and one copied file; then
+# once more after a corpus.txt is removed.
 set -u
 cd "$(dirname "$0")/.."
 pass=0 fail=0
@@ -17,5 +18,10 @@ for run in first second; do
     ". ./A ./A/B ./A/B/corpus.txt ./A/corpus.txt ./D ./D/corpus.txt "
 done
 check "copied content" "$(cat "$t/out/A/B/corpus.txt")" "text of A/B"
+# A loses its corpus.txt: a rerun, given Top with a trailing slash, drops A's earlier copies,
+# A/B with them, and goes on.
+rm "$t/Top/A/corpus.txt"
+dotnet run --project src -- "$t/Top/" "$t/out" >/dev/null
+check "rerun after a corpus.txt is gone, Top/ given" "$? $(cd "$t/out" && find . | LC_ALL=C sort | tr '\n' ' ')" "0 . ./D ./D/corpus.txt "
 echo "$pass passed, $fail failed"
 [ "$fail" -eq 0 ]
